@@ -6,7 +6,6 @@ using System.Data;
 using System.Collections.Generic;
 using ReflectionStudio.Core.Events;
 using ReflectionStudio.Components.UserControls;
-using ReflectionStudio.Core.DataBHelper;
 using ReflectionStudio.Core.Helpers;
 using System.Data.OracleClient;
 

@@ -7,7 +7,6 @@ using System.Data.OracleClient;
 using System.Diagnostics;
 using System.IO;
 
-using ReflectionStudio.Core.Entity;
 using ReflectionStudio.Core.Events;
 using ReflectionStudio.Core;
 #endregion
