@@ -227,7 +227,7 @@ namespace WPFExcelReport
             m_DataX.proxy = proxy;
             VELBETORReport rptR196STPOS = new VELBETORReport(dicParamater);
             // The export takes whatever setUI holds from the last query. Before any query has run,
-            // it is empty.
+            // it holds no WASTAMM table, and the export fails and writes no file.
             rptR196STPOS.dsSource = setUI;
             rptR196STPOS.PrintType = "OpenExcel";
             rptR196STPOS.exAgent = m_DataX.exAgent;

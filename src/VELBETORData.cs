@@ -214,9 +214,9 @@ namespace WPFExcelReport
 				//保存數據
                 newDataSet2.Merge(newDataSet);
 		    }
-		    catch (Exception ex)
+		    catch (Exception)
 		    {
-                Tracer.Error(ex.StackTrace, ex);
+                throw;
             }
 		    return newDataSet2;
 		}
@@ -242,9 +242,9 @@ namespace WPFExcelReport
                 dsData = GetVK02(dwUI);
                 dsSource.Merge(dsData);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                Tracer.Error(ex.StackTrace, ex);
+                throw;
             }
 
             return dsSource;

@@ -116,9 +116,9 @@ namespace WPFExcelReport
                 exAgent.BatchConvert2Number(3,38,Rows + 2,38);
 				
                 exAgent.SetCellValue(1,1,"订单统计");
-            }catch (Exception ex)
+            }catch (Exception)
             {
-                Tracer.Error(ex.StackTrace, ex);
+                throw;
             }
 		}
 
@@ -136,7 +136,7 @@ namespace WPFExcelReport
                 TemplatePath = Path.Combine(PathHelper.ApplicationPath, @"Report\EVBEREL\EVBERELReport.xls");
                 //server and sharefile
                 destfolder = SetFolder(Root, "销售部订单统计");
-				string dates = DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString() + DateTime.Now.Day.ToString();
+				string dates = DateTime.Now.ToString("yyyyMMdd");
 				string ordernumer = "订单统计" + dates;
 				exAgent.CheckWorkBook(ordernumer);//重置为Wrokbook否则抛异常
 				ServerShareFile("", year, month, ordernumer, fileType);	
@@ -215,9 +215,10 @@ namespace WPFExcelReport
                 exAgent.Save("");
                 exAgent.Close();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                Tracer.Error(ex.StackTrace, ex);
+                exAgent.CheckWorkBook(orderno);
+                throw;
             }
 
             return newFileName;

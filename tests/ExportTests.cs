@@ -35,8 +35,7 @@ namespace WPFExcelReport.Tests
             report.exAgent = data.exAgent;
             report.WriteExcelReport("OpenExcel");
 
-            DateTime now = DateTime.Now;
-            string file = Path.Combine(root, "销售部订单统计", "订单统计" + now.Year + now.Month + now.Day + ".xls");
+            string file = Path.Combine(root, "销售部订单统计", "订单统计" + DateTime.Now.ToString("yyyyMMdd") + ".xls");
             Assert.True(File.Exists(file));
             ISheet sheet;
             using (FileStream stream = File.OpenRead(file))

@@ -1,3 +1,4 @@
+using System;
 using System.Data;
 using System.Data.OracleClient;
 using System.Text;
@@ -79,13 +80,11 @@ namespace WPFExcelReport.Tests
         }
 
         [Fact]
-        public void Query_WithADateThatIsNoNumber_SendsNothingAndGivesAnEmptyResult()
+        public void Query_WithADateThatIsNoNumber_SendsNothingAndFails()
         {
             IntexReptServBLClient proxy = new IntexReptServBLClient();
 
-            DataSet result = Data(proxy).BuildVELBETORData(Filter("0 OR 1=1"));
-
-            Assert.Empty(result.Tables);
+            Assert.Throws<ArgumentException>(() => Data(proxy).BuildVELBETORData(Filter("0 OR 1=1")));
             Assert.Null(proxy.LastSql);
         }
     }
