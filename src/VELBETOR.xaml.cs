@@ -225,13 +225,13 @@ namespace WPFExcelReport
             m_DataX.exAgent._app.Visible = false;
             m_DataX.OracleDB = OracleDB;
             m_DataX.proxy = proxy;
-            VELBETORReport rptR196STPOS = new VELBETORReport(dicParamater);
+            VELBETORReport rptVELBETOR = new VELBETORReport(dicParamater);
             // The export takes whatever setUI holds from the last query. Before any query has run,
             // it holds no WASTAMM table, and the export fails and writes no file.
-            rptR196STPOS.dsSource = setUI;
-            rptR196STPOS.PrintType = "OpenExcel";
-            rptR196STPOS.exAgent = m_DataX.exAgent;
-            rptR196STPOS.WriteExcelReport("OpenExcel");
+            rptVELBETOR.dsSource = setUI;
+            rptVELBETOR.PrintType = "OpenExcel";
+            rptVELBETOR.exAgent = m_DataX.exAgent;
+            rptVELBETOR.WriteExcelReport("OpenExcel");
 
         }
 

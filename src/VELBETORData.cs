@@ -28,25 +28,25 @@ namespace WPFExcelReport
         }
 
 		//获取订单统计数
-		public DataSet GetVK02(DataRow dwABPOS)
+		public DataSet GetVK02(DataRow dwUI)
 		{
 			//result
 		    DataSet newDataSet;
 		    DataSet newDataSet2 = new DataSet();
 		    const string strTableName = "WASTAMM";
 		    //condition
-		    string strPosType = dwABPOS["POSTYPE"].ToString().Trim().Replace("'", "''");
-		    string strKrs = dwABPOS["KRS"].ToString().Trim().Replace("'", "''");
-		    string strLfd = dwABPOS["LFD"].ToString().Trim().Replace("'", "''");
-			string strKunDnr = dwABPOS["CUSTOMER"].ToString().Trim().Replace("'", "''");
-			string strVkpkDkomm = dwABPOS["CUPO"].ToString().Trim().Replace("'", "''");
-			string strVkpSachBe = dwABPOS["STAFF"].ToString().Trim().Replace("'", "''");
-			string strVkpArt    = dwABPOS["ARTICLE"].ToString().Trim().Replace("'", "''");
-			string strDescr     = dwABPOS["DESCR"].ToString().Trim().Replace("'", "''");
-			string strVkpLvdat0 = dwABPOS["FROMDNDATE"].ToString().Trim().Replace("'", "''");
-			string strVkpLvdat1 = dwABPOS["ENDDNDATE"].ToString().Trim().Replace("'", "''");
-			string strVkpNeudat0 = dwABPOS["FROMDATE"].ToString().Trim().Replace("'", "''");
-			string strVkpNeudat1 = dwABPOS["ENDDATE"].ToString().Trim().Replace("'", "''");
+		    string strPosType = dwUI["POSTYPE"].ToString().Trim().Replace("'", "''");
+		    string strKrs = dwUI["KRS"].ToString().Trim().Replace("'", "''");
+		    string strLfd = dwUI["LFD"].ToString().Trim().Replace("'", "''");
+			string strKunDnr = dwUI["CUSTOMER"].ToString().Trim().Replace("'", "''");
+			string strVkpkDkomm = dwUI["CUPO"].ToString().Trim().Replace("'", "''");
+			string strVkpSachBe = dwUI["STAFF"].ToString().Trim().Replace("'", "''");
+			string strVkpArt    = dwUI["ARTICLE"].ToString().Trim().Replace("'", "''");
+			string strDescr     = dwUI["DESCR"].ToString().Trim().Replace("'", "''");
+			string strVkpLvdat0 = dwUI["FROMDNDATE"].ToString().Trim().Replace("'", "''");
+			string strVkpLvdat1 = dwUI["ENDDNDATE"].ToString().Trim().Replace("'", "''");
+			string strVkpNeudat0 = dwUI["FROMDATE"].ToString().Trim().Replace("'", "''");
+			string strVkpNeudat1 = dwUI["ENDDATE"].ToString().Trim().Replace("'", "''");
 		    //拼凑查询语句
 		    try
 		    {
@@ -153,8 +153,8 @@ namespace WPFExcelReport
 					foreach (DataRow dwVK02  in newDataSet.Tables[strTableName].Rows)
 					{
 						var originSCHB = System.Text.Encoding.GetEncoding("ISO-8859-1").GetBytes(dwVK02["SCHB"].ToString().Trim());
-						var trnasSCHB = System.Text.Encoding.GetEncoding("gb2312").GetString(originSCHB);
-						dwVK02["SCHB"] = trnasSCHB;
+						var transSCHB = System.Text.Encoding.GetEncoding("gb2312").GetString(originSCHB);
+						dwVK02["SCHB"] = transSCHB;
 
 						var originRF = System.Text.Encoding.GetEncoding("ISO-8859-1").GetBytes(dwVK02["REFERENCES"].ToString().Trim());
 						var transRF = System.Text.Encoding.GetEncoding("gb2312").GetString(originRF);

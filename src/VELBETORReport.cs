@@ -53,13 +53,13 @@ namespace WPFExcelReport
             }
         }
 
-		public void FillInExcelData(DataSet setSoruce,int xStart = 2, int yStart = 1)
+		public void FillInExcelData(DataSet setSource,int xStart = 2, int yStart = 1)
 		{
 			try{
 				int xAxis = xStart,yAxis = yStart;
 				//合并两表生成的Datatable才能字段顺序不变
 				//创建一个临时的DataTable字段
-				DataTable dtWASTAMM = setSoruce.Tables["WASTAMM"];
+				DataTable dtWASTAMM = setSource.Tables["WASTAMM"];
 				DataTable dtSource = new DataTable();
 				dtSource.Columns.Add("VKPERL", typeof(string));
 				dtSource.Columns.Add("VKPLIEFTERM", typeof(string));
@@ -137,9 +137,9 @@ namespace WPFExcelReport
                 //server and sharefile
                 destfolder = SetFolder(Root, "销售部订单统计");
 				string dates = DateTime.Now.ToString("yyyyMMdd");
-				string ordernumer = "订单统计" + dates;
-				exAgent.CheckWorkBook(ordernumer);//重置为Wrokbook否则抛异常
-				ServerShareFile("", year, month, ordernumer, fileType);	
+				string ordernumber = "订单统计" + dates;
+				exAgent.CheckWorkBook(ordernumber);//重置为Workbook否则抛异常
+				ServerShareFile("", year, month, ordernumber, fileType);	
             }
 			catch (Exception ex)
 			{
@@ -148,12 +148,12 @@ namespace WPFExcelReport
         }
 
         //data
-        private void ServerShareFile(string KRS, string year, string month, string ordernumer, string fileType)
+        private void ServerShareFile(string KRS, string year, string month, string ordernumber, string fileType)
         {
             //if file existed,now need begin to write this report file, so must delete old file
             string filename0, tempFile = "";
 
-            string ordno = ordernumer;
+            string ordno = ordernumber;
             try
             {
                 filename = destfolder + "\\" + ordno + ".xls";
@@ -161,7 +161,7 @@ namespace WPFExcelReport
 
 
                 //work on blank excel
-                tempFile = this.CreateFile(ordernumer);
+                tempFile = this.CreateFile(ordernumber);
 
                 if (File.Exists(filename0))
                 {
