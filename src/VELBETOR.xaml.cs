@@ -125,7 +125,6 @@ namespace WPFExcelReport
                 using (var Process = new LongOperation(this, "读取符合条件的记录"))
                 {
 
-                    rstCheck = new System.Data.DataSet();
                     // The previous result is cleared first so that the Merge below replaces the
                     // grid contents instead of adding to them.
                     setUI.Clear();

@@ -236,7 +236,7 @@ namespace WPFExcelReport
         {
             // 格式化整个订单数据
             DataSet dsSource = new DataSet();
-            DataSet dsData = new DataSet();
+            DataSet dsData;
             try
             {
                 dsData = GetVK02(dwUI);

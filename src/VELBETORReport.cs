@@ -56,7 +56,6 @@ namespace WPFExcelReport
 		public void FillInExcelData(DataSet setSource,int xStart = 2, int yStart = 1)
 		{
 			try{
-				int xAxis = xStart,yAxis = yStart;
 				//合并两表生成的Datatable才能字段顺序不变
 				//创建一个临时的DataTable字段
 				DataTable dtWASTAMM = setSource.Tables["WASTAMM"];
@@ -126,7 +125,6 @@ namespace WPFExcelReport
         //------------------
         public override void WriteExcelReport(String fileType)
         {
-			bool isProcess = false;
             try
             {
                 strCompany = "EVBEREL";
@@ -151,23 +149,21 @@ namespace WPFExcelReport
         private void ServerShareFile(string KRS, string year, string month, string ordernumber, string fileType)
         {
             //if file existed,now need begin to write this report file, so must delete old file
-            string filename0, tempFile = "";
+            string tempFile = "";
 
-            string ordno = ordernumber;
             try
             {
-                filename = destfolder + "\\" + ordno + ".xls";
-                filename0 = filename;
+                filename = destfolder + "\\" + ordernumber + ".xls";
 
 
                 //work on blank excel
                 tempFile = this.CreateFile(ordernumber);
 
-                if (File.Exists(filename0))
+                if (File.Exists(filename))
                 {
-                    File.Delete(filename0);
+                    File.Delete(filename);
                 }
-                File.Move(tempFile, filename0);
+                File.Move(tempFile, filename);
                 if (fileType == "OpenExcel")
                 {
                     Process.Start("EXCEL.EXE", "\"" + filename + "\"");
@@ -198,14 +194,13 @@ namespace WPFExcelReport
             {
                 //usage 
                 string strPosno = "";
-                string strOrderno = orderno;
 
                 //create excel file and add first sheet
                 exAgent.Open(TemplatePath);
                 exAgent.Company = this.strCompany;
                 exAgent.strExcelFile = this.strExcelFile;
 
-                exAgent.CreateNewSheet(orderno + ".xls", this.Standard, strOrderno, strPosno, "");
+                exAgent.CreateNewSheet(orderno + ".xls", this.Standard, orderno, strPosno, "");
                 newFileName = exAgent.FileName;
 				//report
 				exAgent.SetCurrentSheet(1);
